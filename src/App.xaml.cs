@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace Sessioa
+{
+    public partial class App : Application
+    {
+    }
+}
