@@ -48,14 +48,11 @@ namespace Sessioa.Pages
             OrderTitle.Text = $"Заказ #{BaseClass.C_Base.Order.OrderByDescending(x => x.OrderID).First().OrderID + 1}";
 
             // запоминаем товары в корзине.
-            if (keyValuePairs != null)
-            {
-                // Quantities are seeded at 1 only when the dictionary is empty, so counts carried
-                // back from the products page are kept.
-                if (keyValuePairs.Count == 0)
-                    foreach (var item in products)
-                        keyValuePairs.Add(item.ProductArticleNumber ?? "", 1);
-            }
+            // Quantities are seeded at 1 when the dictionary is empty; otherwise products added
+            // since get 1 and counts carried back from the products page are kept.
+            if (keyValuePairs.Count == 0)
+                foreach (var item in products)
+                    keyValuePairs.Add(item.ProductArticleNumber ?? "", 1);
             else
             {
                 foreach (var item in products)
