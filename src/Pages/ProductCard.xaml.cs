@@ -105,9 +105,8 @@ namespace Sessioa.Pages
         {
             try
             {
-                // The pattern is not anchored, so IsMatch passes when the shape appears anywhere
-                // in the text, for example "xxA123B4yy".
-                Regex rgArt = new Regex("[A-z][0-9]{3}[A-z][0-9]");
+                // Anchored, so the whole text must have the form А000А0.
+                Regex rgArt = new Regex("^[A-z][0-9]{3}[A-z][0-9]$");
                 // This only requires at least one digit somewhere; "12a" passes here and the
                 // numeric conversions below decide the rest.
                 Regex rgint = new Regex(@"(\d)");
@@ -130,7 +129,7 @@ namespace Sessioa.Pages
                 else if (!rgint.IsMatch(TB_Count.Text))
                     MessageBox.Show("Неверный формат количества товара. Все символы должны быть целочисленными.", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
                 else if (Convert.ToInt32(TB_Count.Text) < 1)
-                    MessageBox.Show("Стоимость не может быть меньше 1.", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
+                    MessageBox.Show("Количество товара не может быть меньше 1.", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
                 else if (TB_Title.Text.Length < 1)
                     MessageBox.Show("Заполните поле с названием товара.", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
                 else if (TB_Description.Text.Length < 1)
