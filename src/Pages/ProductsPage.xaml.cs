@@ -204,8 +204,9 @@ namespace Sessioa.Pages
         // выход
         private void SignOf_Click(object sender, RoutedEventArgs e)
         {
-            // Signing out discards the basket by storing a fresh empty list.
+            // Signing out discards the basket by storing a fresh empty list and quantities.
             Application.Current.Properties["ListOrderUser"] = new List<Product>();
+            Application.Current.Properties["ListOrderCountUser"] = new Dictionary<string, int>();
             FrameClass.C_Frame.Navigate(new Autorization());
         }
 
