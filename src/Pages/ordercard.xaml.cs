@@ -312,6 +312,9 @@ namespace Sessioa.Pages
                 if (DP_Order.SelectedDate != null)
                     orderEdit.OrderDeliveryDate = DP_Order.SelectedDate;
                 BaseClass.C_Base.SaveChanges();
+                // As on the way back, the lines of the viewed order leave the shared cart.
+                Application.Current.Properties["ListOrderCountUser"] = new Dictionary<string, int>();
+                Application.Current.Properties["ListOrderUser"] = new List<Product>();
                 var q = MessageBox.Show("Изменения внесены.", "Уведомление", MessageBoxButton.OK, MessageBoxImage.Information);
                 FrameClass.C_Frame.Navigate(new OrderNew(user));
             }
