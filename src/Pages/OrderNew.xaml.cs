@@ -141,8 +141,8 @@ namespace Sessioa.Pages
                 od.Cost = d;
                 // Discount is the percent saved against the undiscounted sum m. Example: one
                 // product costing 100 with 20% off, count 2, gives m = 200, d = 160, Discount =
-                // 20.
-                od.Discount = Math.Round(((1 - (d / m))) * 100, 2);
+                // 20. An order with no lines has m = 0 and no discount.
+                od.Discount = m == 0 ? 0 : Math.Round(((1 - (d / m))) * 100, 2);
             }
             
             if (user.UserRole == 2 || user.UserRole == 3)

@@ -249,7 +249,7 @@ namespace Sessioa.Pages
                                     newOrder.Cost = costorder;
                                     // Example: a full price of 1000 and a discounted total of 850
                                     // give (1 - 0.85) * 100 = 15.00%.
-                                    newOrder.Discount = Math.Round((1 - (costorder / fullcost)) * 100, 2); 
+                                    newOrder.Discount = fullcost == 0 ? 0 : Math.Round((1 - (costorder / fullcost)) * 100, 2); 
 
                                     filePath = saveFileDialog.FileName;
                                     var document = new Document(); // создание файла pdf
@@ -405,8 +405,8 @@ namespace Sessioa.Pages
                             costNew += (item.ProductCost - ((item.ProductCost * (int)item.ProductDiscountAmount) / 100)) * key.Value;
                         else costNew += item.ProductCost * key.Value;
 
-            // Example: costFull 1000 and costNew 850 give a discount of 15.00%.
-            decimal skidkaCost = Math.Round(((1 - (costNew / costFull)) * 100), 2);
+            // Example: costFull 1000 and costNew 850 give a discount of 15.00%; no lines, no discount.
+            decimal skidkaCost = costFull == 0 ? 0 : Math.Round(((1 - (costNew / costFull)) * 100), 2);
             TB_ItogoSkidka.Text = $"Скидка {skidkaCost}%";
             TB_Itogo.Text = $"{(double)costNew} ₽";
         }
