@@ -22,16 +22,16 @@ namespace Sessioa.Pages
     public partial class OrderCard : Page
     {
         /// <summary>
-        /// This is the same list object stored in the application properties, so adding loaded
-        /// order lines or removing items here also changes the shared cart.
+        /// In cart mode this is the same list object stored in the application properties, so
+        /// removing items here also changes the shared cart; edit mode holds its own list.
         /// </summary>
         List<Product> products = (List<Product>)Application.Current.Properties["ListOrderUser"];
         List<PointsOfIssue> points = BaseClass.C_Base.PointsOfIssue.ToList();
         List<StatusOrder> statesOrder = BaseClass.C_Base.StatusOrder.ToList();
         /// <summary>
-        /// Maps article number to quantity and is shared with the products page through the
-        /// application properties; every quantity lookup on this page matches on the article
-        /// number.
+        /// Maps article number to quantity and, in cart mode, is shared with the products page
+        /// through the application properties; every quantity lookup on this page matches on the
+        /// article number.
         /// </summary>
         Dictionary<string, int> keyValuePairs = (Dictionary<string, int>)Application.Current.Properties["ListOrderCountUser"];
         User user = null; Order orderEdit = null;
@@ -76,6 +76,9 @@ namespace Sessioa.Pages
             
             state = true;
             user = userSign;
+            // The viewed order's lines go into lists of this page's own, not into the shared cart.
+            products = new List<Product>();
+            keyValuePairs = new Dictionary<string, int>();
 
             // Users with a role below 2 cannot save a status or date change.
             if (user.UserRole < 2)
@@ -166,8 +169,7 @@ namespace Sessioa.Pages
             }
             else
             {
-                // In edit mode the cart is reset, so the lines of the viewed order do not remain
-                // in the shopping cart.
+                // In edit mode the shared cart is reset, as the orders page's own Back does.
                 Application.Current.Properties["ListOrderCountUser"] =
                     new Dictionary<string, int>();
                 Application.Current.Properties["ListOrderUser"] =
@@ -312,9 +314,6 @@ namespace Sessioa.Pages
                 if (DP_Order.SelectedDate != null)
                     orderEdit.OrderDeliveryDate = DP_Order.SelectedDate;
                 BaseClass.C_Base.SaveChanges();
-                // As on the way back, the lines of the viewed order leave the shared cart.
-                Application.Current.Properties["ListOrderCountUser"] = new Dictionary<string, int>();
-                Application.Current.Properties["ListOrderUser"] = new List<Product>();
                 var q = MessageBox.Show("Изменения внесены.", "Уведомление", MessageBoxButton.OK, MessageBoxImage.Information);
                 FrameClass.C_Frame.Navigate(new OrderNew(user));
             }
