@@ -162,8 +162,9 @@ namespace Sessioa.Pages
         {
             if (!state)
             {
-                // Writes the counts back so that the products page and a later visit here keep the
-                // chosen quantities.
+                // Writes the basket and its counts back (a save stopped by a check has already
+                // replaced both), so that the products page and a later visit here keep them.
+                Application.Current.Properties["ListOrderUser"] = products;
                 Application.Current.Properties["ListOrderCountUser"] = keyValuePairs;
                 FrameClass.C_Frame.Navigate(new ProductsPage(user));
             }
