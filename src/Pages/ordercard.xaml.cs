@@ -457,6 +457,7 @@ namespace Sessioa.Pages
             // to make the ListBox redraw without the removed row.
             LB_ProductsOrder.ItemsSource = null;
             LB_ProductsOrder.ItemsSource = products;
+            ItogoSkidka();
         }
     }
 }
