@@ -276,6 +276,11 @@ namespace Sessioa.Pages
             {
                 try
                 {
+                    // A product that orders hold is refused before it is removed: the database
+                    // refuses it, and the removal would also delete its order lines that the shared
+                    // context has loaded.
+                    if (BaseClass.C_Base.OrderProduct.Any(x => x.ProductArticleNumber == ((Product)LB_Product.SelectedItem).ProductArticleNumber))
+                        throw new InvalidOperationException();
                     BaseClass.C_Base.Product.Remove((Product)LB_Product.SelectedItem);
                     BaseClass.C_Base.SaveChanges();
 
@@ -285,6 +290,9 @@ namespace Sessioa.Pages
                 }
                 catch
                 {
+                    // A failed delete is taken back, so later saves of the shared context don't retry it.
+                    foreach (var entry in BaseClass.C_Base.ChangeTracker.Entries().Where(x => x.State == EntityState.Deleted))
+                        entry.State = EntityState.Unchanged;
                     MessageBox.Show("Ошибка. Продукт не может быть удален.", "Оповещение", MessageBoxButton.OK, MessageBoxImage.Hand);
                 }
             }
