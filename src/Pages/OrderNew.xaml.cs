@@ -156,7 +156,7 @@ namespace Sessioa.Pages
                     orders = orders.Where(x => x.Discount <= 10).ToList();
                     break;
                 case 2:
-                    orders = orders.Where(x => x.Discount > 10 && x.Discount <= 14).ToList();
+                    orders = orders.Where(x => x.Discount > 10 && x.Discount < 15).ToList();
                     break;
                 case 3:
                     orders = orders.Where(x => x.Discount >= 15).ToList();
