@@ -35,6 +35,9 @@ namespace Sessioa.Pages
         /// true when adding a new product, false when editing prEdit.
         /// </summary>
         bool state = true;
+        /// <summary>
+        /// true while a photo is shown: the product's own, or one picked with the arrows.
+        /// </summary>
         bool resIm = false;
         public ProductCard(User userSign)
         {
@@ -107,8 +110,8 @@ namespace Sessioa.Pages
             {
                 // Anchored, so the whole text must have the form А000А0.
                 Regex rgArt = new Regex("^[A-z][0-9]{3}[A-z][0-9]$");
-                // This only requires at least one digit somewhere; "12a" passes here and the
-                // numeric conversions below decide the rest.
+                // This only requires at least one digit somewhere, so each numeric field is also
+                // parsed before its message is chosen.
                 Regex rgint = new Regex(@"(\d)");
                 if (TB_Articule.Text.Length < 1)
                     MessageBox.Show("Укажите артикул.", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
@@ -116,7 +119,7 @@ namespace Sessioa.Pages
                     MessageBox.Show("Неверный формат артикула. Пример: А000А0. Используются латинские буквы.", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
                 else if (TB_Price.Text.Length < 1)
                     MessageBox.Show("Укажите стоимость.", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
-                else if (!rgint.IsMatch(TB_Price.Text))
+                else if (!rgint.IsMatch(TB_Price.Text) || !double.TryParse(TB_Price.Text, out _))
                     MessageBox.Show("Неверный формат стоимости. Все символы должны быть целочисленными.", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
                 else if (Convert.ToDouble(TB_Price.Text) < 1d || !(double.TryParse(TB_Price.Text, out _)))
                     MessageBox.Show("Стоимость не может быть меньше 1.", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
@@ -126,7 +129,7 @@ namespace Sessioa.Pages
                     MessageBox.Show("Такая скидка не может быть применена. Скидка не может быть больше 99 и меньше 0.", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
                 else if (TB_Count.Text.Length < 1)
                     MessageBox.Show("Укажите количество товара.", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
-                else if (!rgint.IsMatch(TB_Count.Text))
+                else if (!rgint.IsMatch(TB_Count.Text) || !int.TryParse(TB_Count.Text, out _))
                     MessageBox.Show("Неверный формат количества товара. Все символы должны быть целочисленными.", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
                 else if (Convert.ToInt32(TB_Count.Text) < 1)
                     MessageBox.Show("Количество товара не может быть меньше 1.", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
@@ -201,6 +204,8 @@ namespace Sessioa.Pages
                         {
                             product.ProductDiscountAmount = Convert.ToByte(TB_Discount.Text);
                         }
+                        else
+                            product.ProductDiscountAmount = null;
                         BaseClass.C_Base.SaveChanges();
                         MessageBoxResult result = MessageBox.Show("Продукт изменен", "Уведомление", MessageBoxButton.OK, MessageBoxImage.Information);
                         if (result == MessageBoxResult.OK)
@@ -225,6 +230,7 @@ namespace Sessioa.Pages
                 imActual = imagePath.Count - 1;
             else
                 imActual--;
+            resIm = true;
             ImageProd.Source = new BitmapImage(new Uri(imagePath[imActual], UriKind.Relative));
         }
 
@@ -234,6 +240,7 @@ namespace Sessioa.Pages
                 imActual = 0;
             else
                 imActual++;
+            resIm = true;
             ImageProd.Source = new BitmapImage(new Uri(imagePath[imActual], UriKind.Relative));
         }
     }
