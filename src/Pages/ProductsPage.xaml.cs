@@ -97,10 +97,7 @@ namespace Sessioa.Pages
             Product pu = BaseClass.C_Base.Product.FirstOrDefault(x => x.ProductArticleNumber == tb.Uid);
             if (pu.ProductDiscountAmount != null && pu.ProductDiscountAmount != 0)
             {
-                var sale = pu.ProductDiscountAmount / 100d;
-                double sale2 = (double)pu.ProductCost * (sale.Value);
-                double sale3 = (double)pu.ProductCost - sale2;
-                tb.Text = sale3.ToString() + "₽";
+                tb.Text = ((double)pu.ProductCost - (double)pu.ProductCost * (pu.ProductDiscountAmount / 100d).Value).ToString() + "₽";
               tb.Visibility = Visibility.Visible;
             }
         }

@@ -102,13 +102,13 @@ namespace Sessioa.Pages
             TB_Punkt.Visibility = Visibility.Visible;
             // The point is found by position, so this relies on point IDs running 1..n in list
             // order; for example, OrderPickupPoint 3 reads points[2].
-            TB_Punkt.Text = points[(int)orderEdit.OrderPickupPoint - 1].PointName ?? "";
+            TB_Punkt.Text = points[orderEdit.OrderPickupPoint - 1].PointName ?? "";
 
             StateOrder.ItemsSource = statesOrder; // выпадающий список состояния заказа
             StateOrder.DisplayMemberPath = "StatusTitle"; 
             StateOrder.SelectedValuePath = "StatusId";
             // Same positional lookup as the pickup point: status ID 2 reads statesOrder[1].
-            StateOrder.SelectedItem = statesOrder[(int)BaseClass.C_Base.Order.FirstOrDefault(x => x.OrderID == order_ID).OrderStatus - 1];
+            StateOrder.SelectedItem = statesOrder[BaseClass.C_Base.Order.FirstOrDefault(x => x.OrderID == order_ID).OrderStatus - 1];
 
             // если закрыта выдачу
             if (orderEdit.OrderDeliveryDate != null) 
@@ -282,7 +282,7 @@ namespace Sessioa.Pages
                                     }
 
                                     document.Add(new Paragraph($"Общая скидка: {newOrder.Discount}%", font));
-                                    document.Add(new Paragraph($"Стоимость заказа: {Math.Round((decimal)newOrder.Cost,2)} руб.", font));
+                                    document.Add(new Paragraph($"Стоимость заказа: {Math.Round(newOrder.Cost,2)} руб.", font));
                                     document.Add(new Paragraph($"Пункт выдачи: " + BaseClass.C_Base.PointsOfIssue
                                         .FirstOrDefault(x => x.PointID == newOrder.OrderPickupPoint).PointName, font));
                                     document.Add(new Paragraph($"Код выдачи: {newOrder.IssueCode}", font));
@@ -303,7 +303,7 @@ namespace Sessioa.Pages
                     }
                     catch 
                     {
-                        var q = MessageBox.Show("что-то сломалось.", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
+                        MessageBox.Show("что-то сломалось.", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
                     }
                 }
             }
@@ -315,7 +315,7 @@ namespace Sessioa.Pages
                 if (DP_Order.SelectedDate != null)
                     orderEdit.OrderDeliveryDate = DP_Order.SelectedDate;
                 BaseClass.C_Base.SaveChanges();
-                var q = MessageBox.Show("Изменения внесены.", "Уведомление", MessageBoxButton.OK, MessageBoxImage.Information);
+                MessageBox.Show("Изменения внесены.", "Уведомление", MessageBoxButton.OK, MessageBoxImage.Information);
                 FrameClass.C_Frame.Navigate(new OrderNew(user));
             }
         }
