@@ -10,7 +10,7 @@ namespace Sessioa.Pages
     /// </summary>
     public partial class Autorization : Page
     {
-        int n = 0;
+        int attempts = 0;
         public Autorization()
         {
             InitializeComponent();
@@ -19,26 +19,26 @@ namespace Sessioa.Pages
 
         private void Sign_Click(object sender, RoutedEventArgs e)
         {
-            var b = BaseClass.C_Base.User.FirstOrDefault(x=>x.UserLogin==Login.Text);
-            if (b != null)
+            var userSign = BaseClass.C_Base.User.FirstOrDefault(x=>x.UserLogin==Login.Text);
+            if (userSign != null)
             {
-                if(b.UserPassword == Password.Text)
-                FrameClass.C_Frame.Navigate(new ProductsPage(b));
+                if(userSign.UserPassword == Password.Text)
+                FrameClass.C_Frame.Navigate(new ProductsPage(userSign));
                 else
                 {
                     MessageBox.Show("Пароль указан неверно","Ошибка авторизации",MessageBoxButton.OK,MessageBoxImage.Error);
-                    n++;
+                    attempts++;
                 }
             }
             else
             {
                 MessageBox.Show("Пользователя нет в системе", "Ошибка авторизации", MessageBoxButton.OK, MessageBoxImage.Error);
-                n++;
+                attempts++;
             }
-            if (n==2)
+            if (attempts==2)
             {
                 System.Threading.Thread.Sleep(10000);
-                n = 0;
+                attempts = 0;
             }
         }
 

@@ -64,9 +64,9 @@ namespace Sessioa.Pages
         private void TextBlock_Loaded(object sender, RoutedEventArgs e)
         {
             TextBlock tb = (TextBlock)sender;
-            var d = BaseClass.C_Base.Order.FirstOrDefault(x => x.OrderID.ToString() == tb.Uid);
+            var order = BaseClass.C_Base.Order.FirstOrDefault(x => x.OrderID.ToString() == tb.Uid);
             // The bound date text is replaced only when the date is missing.
-            if (!d.OrderDeliveryDate.HasValue)
+            if (!order.OrderDeliveryDate.HasValue)
             {
                 tb.Text = "Дата выдачи не указана";
                 tb.Foreground = new SolidColorBrush(Color.FromRgb(235, 156, 0));
@@ -85,9 +85,9 @@ namespace Sessioa.Pages
         private void TB_StatusOrder_Loaded(object sender, RoutedEventArgs e)
         {
             TextBlock tb = (TextBlock)sender;
-            var d = BaseClass.C_Base.Order.FirstOrDefault(x => x.OrderID.ToString() == tb.Uid);
+            var order = BaseClass.C_Base.Order.FirstOrDefault(x => x.OrderID.ToString() == tb.Uid);
             // Only status 2 counts as new; every other value is shown as completed.
-            if (d.OrderStatus == 2)
+            if (order.OrderStatus == 2)
             {
                 tb.Text = "Статус: Новый"; tb.Foreground = new SolidColorBrush(Color.FromRgb(73,140,81));
             }
@@ -100,8 +100,8 @@ namespace Sessioa.Pages
         private void Border_Loaded(object sender, RoutedEventArgs e)
         {
             Border brd = (Border)sender;
-            var d = BaseClass.C_Base.OrderProduct.Where(x => x.OrderID.ToString() == brd.Uid).ToList();
-            foreach (OrderProduct opItem in d)
+            var orderProducts = BaseClass.C_Base.OrderProduct.Where(x => x.OrderID.ToString() == brd.Uid).ToList();
+            foreach (OrderProduct opItem in orderProducts)
             {
                 var pr = BaseClass.C_Base.Product.FirstOrDefault(x => x.ProductArticleNumber == opItem.ProductArticleNumber);
                 // One product with fewer than 3 in stock turns the whole border orange; otherwise
@@ -126,23 +126,23 @@ namespace Sessioa.Pages
             // подсчет скидки
             foreach (Order od in orders)
             {
-                decimal m = 0, d = 0;
+                decimal costFull = 0, costNew = 0;
                 var op = BaseClass.C_Base.OrderProduct.Where(x => x.OrderID == od.OrderID).ToList();
                 foreach (OrderProduct opItem in op)
                 {
                     var pr = BaseClass.C_Base.Product.FirstOrDefault(x => x.ProductArticleNumber == opItem.ProductArticleNumber);
-                    m += pr.ProductCost * opItem.ProductCount;
-                    // A null or zero discount adds the full price to d.
+                    costFull += pr.ProductCost * opItem.ProductCount;
+                    // A null or zero discount adds the full price to costNew.
                     if (pr.ProductDiscountAmount != null && pr.ProductDiscountAmount != 0)
-                        d += (pr.ProductCost - pr.ProductCost * ((decimal)pr.ProductDiscountAmount / 100)) * opItem.ProductCount;
+                        costNew += (pr.ProductCost - pr.ProductCost * ((decimal)pr.ProductDiscountAmount / 100)) * opItem.ProductCount;
                     else
-                        d += pr.ProductCost * opItem.ProductCount;
+                        costNew += pr.ProductCost * opItem.ProductCount;
                 }
-                od.Cost = d;
-                // Discount is the percent saved against the undiscounted sum m. Example: one
-                // product costing 100 with 20% off, count 2, gives m = 200, d = 160, Discount =
-                // 20. An order with no lines has m = 0 and no discount.
-                od.Discount = m == 0 ? 0 : Math.Round(((1 - (d / m))) * 100, 2);
+                od.Cost = costNew;
+                // Discount is the percent saved against the undiscounted sum costFull. Example: one
+                // product costing 100 with 20% off, count 2, gives costFull = 200, costNew = 160,
+                // Discount = 20. An order with no lines has costFull = 0 and no discount.
+                od.Discount = costFull == 0 ? 0 : Math.Round(((1 - (costNew / costFull))) * 100, 2);
             }
             
             if (user.UserRole == 2 || user.UserRole == 3)

@@ -59,10 +59,10 @@ namespace Sessioa.Pages
             sett();
             // imActual is incremented before the compare, so on a match it holds that photo's
             // index; with no match resIm stays false and no image is shown.
-            foreach(string n in imagePath)
+            foreach(string path in imagePath)
             {
                 imActual++;
-                if (n == product.ProductPhoto)
+                if (path == product.ProductPhoto)
                 {
                     resIm = true;
                     break;
@@ -86,12 +86,12 @@ namespace Sessioa.Pages
             // Reads the Photos folder under the current working directory; if that folder is
             // missing, GetFiles throws and the page is never built. The list order is whatever
             // GetFiles returns.
-            foreach(System.IO.FileInfo nd in (new System.IO.DirectoryInfo(System.IO.Directory.GetCurrentDirectory() + "\\Photos")).GetFiles())
+            foreach(System.IO.FileInfo file in (new System.IO.DirectoryInfo(System.IO.Directory.GetCurrentDirectory() + "\\Photos")).GetFiles())
             {
                 // Stored as a relative path, which is both the form used for the BitmapImage Uri
                 // and the value written to ProductPhoto.
-                imagePath.Add("/Photos/" + nd.Name);
-                Debug.Write(nd.Name);
+                imagePath.Add("/Photos/" + file.Name);
+                Debug.Write(file.Name);
                 
             }
             CategoryProd.ItemsSource = categories;
@@ -165,18 +165,18 @@ namespace Sessioa.Pages
                         {
                             product.ProductDiscountAmount = Convert.ToByte(TB_Discount.Text);
                         }
-                        bool dd = false;
-                        // Every product is loaded and compared; dd blocks the insert if any
+                        bool exists = false;
+                        // Every product is loaded and compared; exists blocks the insert if any
                         // existing article number matches.
-                        foreach(Product d in BaseClass.C_Base.Product.ToList())
+                        foreach(Product existing in BaseClass.C_Base.Product.ToList())
                         {
-                            if (d.ProductArticleNumber == product.ProductArticleNumber)
+                            if (existing.ProductArticleNumber == product.ProductArticleNumber)
                             {
                                 MessageBox.Show("Продукт с таким артикулом уже существует.", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
-                                dd = true;
+                                exists = true;
                             }
                         }
-                        if(!dd)
+                        if(!exists)
                         {
                             BaseClass.C_Base.Product.Add(product);
                             BaseClass.C_Base.SaveChanges();
